@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AnalyticsExit : MonoBehaviour
+{
+	public void OnClick()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+internal class AnalyticsSceneSender : MonoBehaviour
+{
+	void Start()
+	{
+		AnalyticsWrapper.SendCurrentScene();
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using UnityEngine;
+
+public class SpellEffectHealing : MonoBehaviour
+{
+    public static readonly string EffectHeal = "13909377353";
+    public SpellState State;
+    public SpellState Down;
+
+    public float Speed = 5;
+
+    private static int s_particlesNum;
+
+    public static SpellState SpawnSpell(Vector3 pos)
+    {
+        float left = ScreenHelper.NativeEdgeLeft;
+        float right = ScreenHelper.NativeEdgeLeft + (PlayerState.Instance.WallRef.Edge - 50) * ScreenHelper.NativePx;
+
+        const int halfHealthPerSec = 10;
+        for (int i = 0; i < halfHealthPerSec; i++)
+        {
+            Vector3 pos1;
+            {
+                Vector3 vec = new Vector3();
+                vec.x = UnityEngine.Random.Range(left, right);
+                vec.y = UnityEngine.Random.Range(-0.5f, 0.5f);
+                vec.z = pos.z;
+                pos1 = vec;
+            }
+
+            s_particlesNum++;
+            SpellState sState = SpellFactory.Instance.SpawnSpell(EffectHeal, pos1, pos1, LayersHelper.ComicEffect, pos.z - 0.1f);
+            sState.SpriteRef.RandomizeFrame();
+            AnimDescription animRef = sState.SpriteRef.AnimRefs[0];
+            if (!animRef.SpellBuffHacked)
+            {
+                animRef.OnAnimEnded += SpellEnded;
+                animRef.SpellBuffHacked = true;
+            }
+        }
+
+        return null;
+    }
+
+    public static void ResetParticles()
+    {
+        s_particlesNum = 0;
+    }
+
+    public static bool ParticlesAlive
+    {
+        get { return s_particlesNum > 0; }
+    }
+
+    private static void SpellEnded(MonoBehaviour sender)
+    {
+        s_particlesNum--;
+    }
+
+    private void Start()
+    {
+    }
+
+    // Update is called once per frame
+    public void Update()
+    {
+        float translate = Speed * ScreenHelper.NativePx * Time.deltaTime;
+        transform.Translate(0, translate, 0);
+    }
+
+    public void OnHit()
+    {
+    }
+}

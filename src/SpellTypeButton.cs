@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SpellTypeButton :
+    MonoBehaviour {
+
+    void Start () {
+	
+    }
+	
+    void Update () {
+	
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TapjoyFreeCoins : MonoBehaviour
+{
+    void OnClick()
+    {
+        TapjoyHolder.ShowOffers();
+        TapjoyPlugin.GetTapPoints();
+    }
+}
