@@ -902,7 +902,7 @@ public class MenuGuiState : MonoBehaviour
 			coins = imp.NextCostCoins;
 			yangs = imp.NextCostYangs;
 			imp.LvlCurrent++;
-			AnalyticsWrapper.SendEvent("Shop", "BuyPassive", Selected, imp.LvlCurrent);
+			AnalyticsWrapper.SendEvent("Shop", "BuyPassive", Selected, (long)imp.LvlCurrent);
 			PlayerState.Instance.SaveImprovements();
 		}
 		else if (Selected.StartsWith("Spell"))

@@ -6,7 +6,7 @@ static class Script
 {
 	static void Main(string[] args)
 	{
-		string[] directories = Directory.GetFiles(@".\", "*.atlas");
+		string[] directories = Directory.GetFiles(".", "*.atlas");
 		try
 		{
 			string read = directories[0];

@@ -31,7 +31,7 @@ public class SpellEffectHealing : MonoBehaviour
             s_particlesNum++;
             SpellState sState = SpellFactory.Instance.SpawnSpell(EffectHeal, pos1, pos1, LayersHelper.ComicEffect, pos.z - 0.1f);
             sState.SpriteRef.RandomizeFrame();
-            AnimDescription animRef = sState.SpriteRef.AnimRefs[0];
+            SpriteAnim animRef = sState.SpriteRef.AnimRefs[0];
             if (!animRef.SpellBuffHacked)
             {
                 animRef.OnAnimEnded += SpellEnded;
