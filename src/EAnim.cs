@@ -1,0 +1,8 @@
+public enum EAnim
+{
+    Walk,
+    Attack,
+    Hit,
+    Death,
+    COUNT,
+}

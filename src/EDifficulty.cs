@@ -1,0 +1,5 @@
+public enum EDifficulty
+{
+    Easy,
+    Hard,
+}

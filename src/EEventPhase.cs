@@ -1,0 +1,8 @@
+public enum EEventPhase
+{
+    OnAwake,
+    OnEnabled,
+    OnStart,
+    OnClicked,
+    Instant,
+}

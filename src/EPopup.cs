@@ -1,0 +1,10 @@
+public enum EPopup
+{
+    AdFree,
+    Comic,
+    Freecoins,
+    Rate,
+    Unlimited,
+    Facebook,
+    Twitter,
+}

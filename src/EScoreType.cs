@@ -1,0 +1,6 @@
+public enum EScoreType
+{
+    Xp,
+    Coins,
+    Yangs,
+}

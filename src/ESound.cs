@@ -1,0 +1,8 @@
+public enum ESound
+{
+    Walk,
+    Attack,
+    Hit,
+    Death,
+    COUNT,
+}

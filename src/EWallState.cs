@@ -1,0 +1,8 @@
+public enum EWallState
+{
+    Normal,
+    LDamage,
+    HDamage,
+    Destroyed,
+    COUNT,
+}

@@ -1,0 +1,6 @@
+public enum EntryTypes
+{
+    Dmg,
+    AtkSpd,
+    CritRate,
+}

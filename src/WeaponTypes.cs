@@ -1,0 +1,7 @@
+public enum WeaponTypes
+{
+    Fire,
+    Water,
+    Air,
+    Earth,
+}
