@@ -945,7 +945,7 @@ public class MenuGuiState : MonoBehaviour
         else switch (Selected)
 		{
 			case "Turret1On":
-				if (PlayerPrefsAdv.GetBool(PlayerState.TurretTopKey, false))
+				if (PlayerPrefsAdv.GetBool(PlayerState.TurretTopOnKey, false))
 					return;
 				coins = GetHelperCost(true);
 				if (PlayerState.Instance.Coins < coins)
