@@ -88,10 +88,9 @@ public static class GameViewScene
         fps.Text = Make<GUIText>("Fps Text", fps.transform);
         fps.TextBevel = Make<GUIText>("Fps Bevel", fps.transform);
 
-        // The UI: NGUI's root scales pixels to two units a screen height, as the HP bars over the units expect
+        // The UI in pixels; at the end its root scales them to two units a screen height, as the HP bars over the units expect
         Camera uiCam;
         UIRoot root = Root(out uiCam);
-        root.transform.localScale = Vector3.one * (2f / Screen.height);
         uiCam.orthographicSize = 1f;
         uiCam.cullingMask = 1 << UiLayer;
         uiCam.depth = 1f;
@@ -202,6 +201,7 @@ public static class GameViewScene
         gui.PanelLoading = Panel("Panel Loading", ui, -70f);
         Label("Label Loading", gui.PanelLoading.transform, "Loading...");
 
+        root.transform.localScale = Vector3.one * (2f / Screen.height);
         SetLayer(ui, UiLayer);
         Activate(playerGo, camGo, borders.gameObject, back.gameObject, wall.gameObject, game.gameObject, levels.gameObject, spells.gameObject,
             attacks.gameObject, units.gameObject, turrets.gameObject, cursor.gameObject, fps.gameObject, root.gameObject);

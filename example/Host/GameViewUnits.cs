@@ -64,8 +64,8 @@ static class GameViewUnits
         Unit(root, "2", "Archer", 25, 55, -450, "archer", "arrow");
         Unit(root, "3", "Runner", 15, 110, -30, "runner", "0", false, true);
         Unit(root, "4", "Brute", 100, 40, -30, "brute");
-        Unit(root, "10", "Ogre", 600, 45, -40, "ogre", "0", true);
-        Unit(root, "11", "Shaman", 500, 50, -400, "shaman", "bolt", true);
+        Unit(root, "10", "Ogre", 250, 45, -40, "ogre", "0", true);
+        Unit(root, "11", "Shaman", 200, 50, -400, "shaman", "bolt", true);
         Unit(root, GolemId, "Golem", 150, 70, 1, "golem");
     }
 

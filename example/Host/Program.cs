@@ -38,7 +38,9 @@ public static class Program
         EngineHost.Seed(1);
         ProjectSettings.Apply();
         EngineHost.RegisterScene(SceneHelper.MainMenu, MainMenuScene.Build);
+        EngineHost.RegisterScene(SceneHelper.GameView, GameViewScene.Build);
         EngineHost.RegisterScene(SceneHelper.Credits, CreditsScene.Build);
+        EngineHost.RegisterScene(SceneHelper.Comic, ComicScene.Build);
         SceneHelper.Load(SceneHelper.MainMenu);
         EngineHost.Step();
     }
@@ -55,26 +57,16 @@ public static class Program
         switch (words[0].ToLowerInvariant())
         {
             case "click":
-                GameObject target = Tappable(arg);
-                if (target == null)
+                if (!UICamera.Tap(Tappable(arg)))
                 {
                     Console.WriteLine("[Host] nothing to tap named '" + arg + "'");
-                }
-                else
-                {
-                    UICamera.Tap(target);
                 }
                 EngineHost.Step();
                 break;
             case "press":
-                GameObject pressed = Tappable(arg);
-                if (pressed == null)
+                if (!UICamera.Press(Tappable(arg)))
                 {
                     Console.WriteLine("[Host] nothing to press named '" + arg + "'");
-                }
-                else
-                {
-                    UICamera.Press(pressed);
                 }
                 EngineHost.Step();
                 break;
@@ -141,7 +133,7 @@ public static class Program
             s.AppendLine("coins: " + player.Coins + ", yin-yangs: " + player.Yangs + ", xp: " + player.Xp + ", stage: " + player.StageToLoad + ", difficulty: " + player.Difficulty);
             if (GameState.Instance != null)
             {
-                s.AppendLine("wall HP: " + player.HPCurrent + "/" + player.HPMax + ", mana: " + (int)player.ManaCurrent + "/" + player.ManaMax);
+                s.AppendLine("level: " + LevelManager.Instance.CurrentLevelNum + ", wall HP: " + player.HPCurrent + "/" + player.HPMax + ", mana: " + (int)player.ManaCurrent + "/" + player.ManaMax);
             }
         }
         if (UnitFactory.Instance != null)

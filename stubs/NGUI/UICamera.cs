@@ -45,24 +45,23 @@ public class UICamera : MonoBehaviour
         return c == null ? null : c.gameObject;
     }
 
-    /// <summary>A finger tapping go; false (and nothing happens) when go is not active or has no enabled collider.</summary>
+    /// <summary>A finger tapping where go is; false when go is not active, has no enabled collider or something covers it.</summary>
     public static bool Tap(GameObject go)
     {
-        if (!Press(go)) return false;
+        bool reached = Press(go);
         Release();
-        return true;
+        return reached;
     }
 
+    /// <summary>A finger put down on go's centre: what lies under it there is held.</summary>
     public static bool Press(GameObject go)
     {
         Collider c = go == null ? null : go.collider;
         if (c == null || !c.Live) return false;
-        Vector3 center = c.bounds.center;
         Camera cam = Cameras().FirstOrDefault(x => (x.cullingMask & (1 << go.layer)) != 0);
-        if (cam != null) EngineHost.SetMousePosition(cam.WorldToScreenPoint(center));
-        lastHit = new RaycastHit { collider = c, point = center };
-        Hold(go);
-        return true;
+        if (cam == null) return false;
+        Touch(cam.WorldToScreenPoint(c.bounds.center));
+        return lastHit.collider == c;
     }
 
     public static void Touch(Vector3 screen)
