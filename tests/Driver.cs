@@ -7,6 +7,9 @@ using UnityEngine;
 /// <summary>Starts the game through the start program with a fresh prefs file and types commands as a player does.</summary>
 public sealed class Driver : IDisposable
 {
+    /// <summary>Prefs of a player who has seen the parental notice already.</summary>
+    public const string Returning = "PopupParental\tint\t1\n";
+
     readonly string m_prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
     readonly StringWriter m_out = new StringWriter();
     readonly TextWriter m_console = Console.Out;

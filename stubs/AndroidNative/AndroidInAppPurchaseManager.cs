@@ -1,6 +1,9 @@
 // Stands in for the Android native plug-in's in-app billing manager: there is no store here, so setup and
 // product details succeed, the inventory owns nothing and every purchase or consume fails (unpaid).
-// Each answer is dispatched at once to the listeners.
+// Each answer is dispatched at once to the listeners, but for a purchase, which the store answers a second later.
+using System.Collections;
+using UnityEngine;
+
 public class AndroidInAppPurchaseManager : Singletone<AndroidInAppPurchaseManager>
 {
     public const int Unpaid = 1;
@@ -29,7 +32,13 @@ public class AndroidInAppPurchaseManager : Singletone<AndroidInAppPurchaseManage
 
     public void purchase(string SKU)
     {
-        dispatch("on_product_purchased", new BillingResult(Unpaid, "Not paid", new GooglePurchaseTemplate(SKU)));
+        StartCoroutine(AnswerLater("on_product_purchased", new BillingResult(Unpaid, "Not paid", new GooglePurchaseTemplate(SKU))));
+    }
+
+    IEnumerator AnswerLater(string eventName, BillingResult result)
+    {
+        yield return new WaitForSeconds(1f);
+        dispatch(eventName, result);
     }
 
     public void consume(string SKU)

@@ -1,5 +1,6 @@
 // Stand-in for the NGUI UI library's UICamera: delivers touches as the library does (OnHover/OnPress/OnClick to the
-// object under the finger) and keeps lastHit. Put it on each camera that takes touches; higher Camera.depth is tried first.
+// object under the finger) and keeps lastHit. Put it on each camera that takes touches; higher Camera.depth is tried first;
+// of colliders at the same depth the one made last (drawn on top) is hit.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -32,7 +33,7 @@ public class UICamera : MonoBehaviour
             foreach (Collider c in Physics.LiveColliders())
             {
                 if ((cam.cullingMask & (1 << c.gameObject.layer)) == 0 || !Physics.Hit(c.bounds, origin, Vector3.forward, cam.farClipPlane - cam.nearClipPlane, out t)) continue;
-                if (best.collider == null || t < best.distance) best = new RaycastHit { collider = c, distance = t, point = origin + Vector3.forward * t };
+                if (best.collider == null || t <= best.distance) best = new RaycastHit { collider = c, distance = t, point = origin + Vector3.forward * t };
             }
             if (best.collider != null) return best;
         }
