@@ -483,6 +483,7 @@ public class GameGuiState : MonoBehaviour {
             if (FreeCoinPreErned) {
                 this.PanelFreeCoins.gameObject.SetActive(false);
                 this.PanelFreeCoins.gameObject.SetActive(true);
+                FreeCoinPreErned = false;
             }
             ClosePanelInstant(PanelPopEarned);
         }
