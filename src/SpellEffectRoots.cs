@@ -8,7 +8,7 @@ public class SpellEffectRoots : MonoBehaviour
     {
         SpellState sSpell = SpellFactory.Instance.SpawnSpell(spellId, pos, dest, LayersHelper.AttackSpell, DepthHelper.Hole);
         SpellImprovments improvments = SpellImprovments.Get(ESpell.Roots);
-        sSpell.StatsRef.WalkTime = improvments.Time;
+        sSpell.StatsRef.HitTime = improvments.Time;
         sSpell.StatsRef.DamagePS = improvments.Dps;
         sSpell.MovementRef.IgnoreMovement = true;
         sSpell.SpriteRef.AnimCurrentRef.Play(EPlayMode.Once);
