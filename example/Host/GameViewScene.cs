@@ -280,6 +280,7 @@ public static class GameViewScene
     static void Scores(GameGuiState gui, UIPanel panel, bool win, List<SliderTweener> tiers, List<GameObject> overflows, params GameButtonSender[] buttons)
     {
         BoxCollider catcher = Widget("Input Catcher", panel.transform, 0f, 0f, 1920f, 1080f).GetComponent<BoxCollider>();
+        catcher.center = new Vector3(0f, 0f, 1f); // behind the buttons once lifted back
         EScoreType[] types = { EScoreType.Xp, EScoreType.Coins, EScoreType.Yangs };
         for (int i = 0; i < types.Length; i++)
         {
@@ -295,7 +296,9 @@ public static class GameViewScene
                 s.Sprite = System.Array.ConvertAll(buttons, b => b.GetComponent<UISprite>());
             }
         }
-        tiers.Add(Bar("Tier Bar", panel.transform, 300f, 0f));
+        SliderTweener tier = Bar("Tier Bar", panel.transform, 300f, 0f);
+        tier.IgnoreTimeScale = true; // it fills while the battle is stopped
+        tiers.Add(tier);
         GameObject overflow = Label("Tier Overflow", panel.transform, "", 300f, 80f).gameObject;
         overflow.SetActive(false);
         overflows.Add(overflow);

@@ -210,10 +210,10 @@ static class GameViewUnits
         s.RootsRef.State = s;
 
         Spell(root, "13876632940", new AttackData { Damage = 100f, FpsWalk = 10, FpsHit = 10 }, 300f, 300f);
-        Spell(root, "13876605300", new AttackData { FpsWalk = 10, FpsHit = 4 }, 150f, 100f, null, "meteor impact");
-        Spell(root, "13885927260", new AttackData { FpsWalk = 10, FpsHit = 6 }, 150f, 100f);
-        Spell(root, "13891396952", new AttackData { FpsWalk = 10, FpsHit = 6 }, 150f, 100f);
-        Spell(root, "13894024778", new AttackData { Instant = true, FpsWalk = 10, FpsHit = 8 }, 120f, 100f);
+        Spell(root, "13876605300", new AttackData { FpsWalk = 10, FpsHit = 4 }, 150f, 100f, null, "meteor impact", mark: true);
+        Spell(root, "13885927260", new AttackData { FpsWalk = 10, FpsHit = 6 }, 150f, 100f, mark: true);
+        Spell(root, "13891396952", new AttackData { FpsWalk = 10, FpsHit = 6 }, 150f, 100f, mark: true);
+        Spell(root, "13894024778", new AttackData { Instant = true, FpsWalk = 10, FpsHit = 8 }, 120f, 100f, mark: true);
         SpellState heal = Spell(root, SpellEffectHealing.EffectHeal, new AttackData { WalkTime = 1.5f, FpsWalk = 10, FpsHit = 10 }, 40f, 40f);
         heal.HealingRef = heal.gameObject.AddComponent<SpellEffectHealing>();
         heal.HealingRef.State = heal;
@@ -232,13 +232,20 @@ static class GameViewUnits
         }
     }
 
-    static SpellState Spell(Transform root, string uuid, AttackData data, float w, float h, string sound = null, string hitSound = null)
+    /// <summary>A spell template; a mark on the ground (hole, stones) has its box on a child on the SpellEffect layer, so it touches no unit.</summary>
+    static SpellState Spell(Transform root, string uuid, AttackData data, float w, float h, string sound = null, string hitSound = null, bool mark = false)
     {
         GameObject go = Make(uuid, root);
         SpellState s = go.AddComponent<SpellState>();
         data.UUID = uuid;
         s.StatsRef = data;
-        s.ColliderRef = Box(go, w, h);
+        GameObject box = go;
+        if (mark)
+        {
+            box = Make("Mark", go.transform);
+            box.layer = LayersHelper.SpellEffect;
+        }
+        s.ColliderRef = Box(box, w, h);
         s.SpriteRef = Anims(go.transform, 2, 0, 2);
         s.PoolableRef = go.AddComponent<Poolable>();
         s.MovementRef = go.AddComponent<SpellMovement>();

@@ -7,7 +7,10 @@ public class UIPanel : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-    public float sliderValue = 1f;
+    [SerializeField] float m_value = 1f;
+
+    /// <summary>The fill, kept within 0..1 (a bar tweened past its end stops full).</summary>
+    public float sliderValue { get { return m_value; } set { m_value = Mathf.Clamp01(value); } }
 }
 
 public class UIButtonColor : MonoBehaviour
