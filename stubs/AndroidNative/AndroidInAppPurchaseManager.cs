@@ -9,12 +9,7 @@ public class AndroidInAppPurchaseManager : Singletone<AndroidInAppPurchaseManage
     public const int Unpaid = 1;
     public const int NotOwned = 8;
 
-    readonly AndroidInventory m_inventory = new AndroidInventory();
-
-    public AndroidInventory inventory
-    {
-        get { return m_inventory; }
-    }
+    public readonly AndroidInventory inventory = new AndroidInventory();
 
     public void addProduct(string SKU)
     {

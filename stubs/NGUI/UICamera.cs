@@ -33,17 +33,11 @@ public class UICamera : MonoBehaviour
             foreach (Collider c in Physics.LiveColliders())
             {
                 if ((cam.cullingMask & (1 << c.gameObject.layer)) == 0 || !Physics.Hit(c.bounds, origin, Vector3.forward, cam.farClipPlane - cam.nearClipPlane, out t)) continue;
-                if (best.collider == null || t <= best.distance) best = new RaycastHit { collider = c, distance = t, point = origin + Vector3.forward * t };
+                if (best.collider == null || t <= best.distance) best = new RaycastHit { collider = c, distance = t };
             }
             if (best.collider != null) return best;
         }
         return new RaycastHit();
-    }
-
-    public static GameObject Raycast(Vector3 screen)
-    {
-        Collider c = Hit(screen).collider;
-        return c == null ? null : c.gameObject;
     }
 
     /// <summary>A finger tapping where go is; false when go is not active, has no enabled collider or something covers it.</summary>

@@ -6,15 +6,9 @@ public class UIWidget : MonoBehaviour
 {
     public enum Pivot
     {
-        TopLeft,
         Top,
-        TopRight,
-        Left,
         Center,
-        Right,
-        BottomLeft,
-        Bottom,
-        BottomRight
+        Bottom
     }
 
     public Color color = Color.white;
@@ -43,9 +37,7 @@ public class UIFont : MonoBehaviour
 {
     public enum SymbolStyle
     {
-        None,
-        Uncolored,
-        Colored
+        None
     }
 
     /// <summary>Width of one character, in line heights.</summary>

@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_doomed = new List<KeyValuePair<Object, float>>();
         static readonly HashSet<GameObject> s_visible = new HashSet<GameObject>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
-        static int s_nextId, s_pendingLevel = -1;
+        static int s_pendingLevel = -1;
         static float s_fixedTime;
 
         /// <summary>Other stand-ins clear their own static state here.</summary>
@@ -29,14 +29,14 @@ namespace UnityEngine
 
         public static bool QuitRequested { get { return s_quit; } }
 
-        public static IList<GameObject> Objects { get { return s_objects.Where(g => !g.m_destroyed).ToList().AsReadOnly(); } }
+        public static IList<GameObject> Objects { get { return s_objects.ToArray(); } }
 
         public static GameObject Find(string name)
         {
             GameObject any = null;
             foreach (GameObject go in s_objects)
             {
-                if (go.m_destroyed || go.m_name != name) continue;
+                if (go.m_name != name) continue;
                 if (go.activeInHierarchy) return go;
                 if (any == null) any = go;
             }
@@ -68,8 +68,6 @@ namespace UnityEngine
             Array.Clear(Input.s_buttons, 0, Input.s_buttons.Length);
             Input.s_pending.Clear();
             Input.s_down.Clear();
-            Screen.width = 1920;
-            Screen.height = 1080;
             Application.s_level = -1;
             Application.s_levelName = "";
             Application.s_logHandler = null;
@@ -81,14 +79,8 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) { s_scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
-        public static void SetExecutionOrder(Type type, int order)
-        {
-            s_order[type] = order;
-            foreach (MonoBehaviour b in s_behaviours) if (b.GetType() == type) b.m_order = order;
-            List<MonoBehaviour> sorted = s_behaviours.OrderBy(b => b.m_order).ThenBy(b => b.m_id).ToList();
-            s_behaviours.Clear();
-            s_behaviours.AddRange(sorted);
-        }
+        /// <summary>Order of the type's behaviours made after this call (the start program sets it before any scene).</summary>
+        public static void SetExecutionOrder(Type type, int order) { s_order[type] = order; }
 
         /// <summary>One frame: pending scene, Start, fixed steps (triggers), Update, coroutines, visibility, end of frame.</summary>
         public static void Step()
@@ -161,7 +153,6 @@ namespace UnityEngine
 
         internal static void Register(MonoBehaviour b)
         {
-            b.m_id = s_nextId++;
             int order;
             b.m_order = s_order.TryGetValue(b.GetType(), out order) ? order : 0;
             int i = s_behaviours.Count;

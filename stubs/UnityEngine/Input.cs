@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -17,7 +16,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return s_mouse; } }
 
-        public static bool GetMouseButton(int button) { return button >= 0 && button < s_buttons.Length && s_buttons[button]; }
+        public static bool GetMouseButton(int button) { return s_buttons[button]; }
 
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
     }

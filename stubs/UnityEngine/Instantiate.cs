@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -14,15 +13,8 @@ namespace UnityEngine
         /// <summary>New components (field initialisers run), serialised fields copied, references inside the
         /// hierarchy pointed at their clones; the root (no parent, at the original's world place) is named "(Clone)"
         /// and woken if active.</summary>
-        internal static Object Clone(Object original)
+        internal static GameObject Clone(GameObject src)
         {
-            GameObject src = original as GameObject ?? (original is Component ? ((Component)original).m_go : null);
-            if (src == null)
-            {
-                Object copy = original.CloneAsset();
-                copy.m_name = original.m_name + "(Clone)";
-                return copy;
-            }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<KeyValuePair<Component, Component>> comps = new List<KeyValuePair<Component, Component>>();
             foreach (Transform t in src.transform.Subtree())
@@ -55,7 +47,7 @@ namespace UnityEngine
             root.transform.localRotation = src.transform.rotation;
             root.transform.localScale = src.transform.lossyScale;
             root.SetActive(src.m_activeSelf);
-            return map[original];
+            return root;
         }
 
         static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
@@ -94,16 +86,14 @@ namespace UnityEngine
                 IList copy = type.IsArray ? Array.CreateInstance(element, list.Count) : (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < list.Count; i++)
                 {
-                    bool itemOk;
-                    object item = Copy(element, list[i], map, false, depth, out itemOk);
+                    object item = Copy(element, list[i], map, false, depth, out _);
                     if (type.IsArray) copy[i] = item; else copy.Add(item);
                 }
                 return copy;
             }
             if (type.IsClass && !type.IsAbstract && Serializable(type) && depth < 8)
             {
-                object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+                object copy = Activator.CreateInstance(type, true);
                 CopyFields(v, copy, map, depth + 1);
                 return copy;
             }

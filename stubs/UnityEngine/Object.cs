@@ -33,9 +33,7 @@ namespace UnityEngine
 
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        internal Object CloneAsset() { return (Object)MemberwiseClone(); }
-
-        public static Object Instantiate(Object original) { return Cloner.Clone(original); }
+        public static Object Instantiate(Object original) { return Cloner.Clone((GameObject)original); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -84,7 +82,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal int m_id;
         internal int m_order;
         internal bool m_awoken, m_started, m_onEnabled, m_dying;
         internal readonly List<Coroutine> m_routines = new List<Coroutine>();
@@ -108,30 +105,28 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A running coroutine: a stack of enumerators (nested IEnumerator yields wait for the inner one).</summary>
+    /// <summary>A running coroutine; it yields null, WaitForSeconds or WaitForEndOfFrame.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal static readonly List<Coroutine> All = new List<Coroutine>();
 
         internal MonoBehaviour m_owner;
-        readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+        IEnumerator m_routine;
         internal bool m_done, m_endOfFrame;
         float m_until = -1f;
         int m_frame;
-        Coroutine m_waitFor;
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy) Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
-            Coroutine c = new Coroutine { m_owner = owner };
-            c.m_stack.Push(routine);
+            Coroutine c = new Coroutine { m_owner = owner, m_routine = routine };
             owner.m_routines.Add(c);
             All.Add(c);
             c.Advance();
             return c;
         }
 
-        internal bool Ready { get { return !m_endOfFrame && EngineHost.s_frame > m_frame && Time.time >= m_until - 1e-4f && (m_waitFor == null || m_waitFor.m_done); } }
+        internal bool Ready { get { return !m_endOfFrame && EngineHost.s_frame > m_frame && Time.time >= m_until - 1e-4f; } }
 
         internal void Kill() { m_done = true; }
 
@@ -139,26 +134,14 @@ namespace UnityEngine
         {
             m_endOfFrame = false;
             m_until = -1f;
-            m_waitFor = null;
-            while (!m_done)
+            if (m_owner == null || !m_owner.gameObject.activeInHierarchy) m_done = true;
+            else
             {
-                if (m_owner == null || !m_owner.gameObject.activeInHierarchy) { m_done = true; break; }
-                IEnumerator top = m_stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); m_done = true; break; }
-                if (!more)
-                {
-                    m_stack.Pop();
-                    if (m_stack.Count == 0) m_done = true;
-                    continue;
-                }
-                object y = top.Current;
-                if (y is IEnumerator) { m_stack.Push((IEnumerator)y); continue; }
+                try { m_done = !m_routine.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); m_done = true; }
+                object y = m_done ? null : m_routine.Current;
                 if (y is WaitForSeconds) m_until = Time.time + ((WaitForSeconds)y).m_seconds;
                 else if (y is WaitForEndOfFrame) m_endOfFrame = true;
-                else if (y is Coroutine) m_waitFor = (Coroutine)y;
-                break;
             }
             m_frame = EngineHost.s_inFrame ? EngineHost.s_frame : EngineHost.s_frame - 1;
             if (m_done) m_owner.m_routines.Remove(this);

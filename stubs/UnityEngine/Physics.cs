@@ -5,11 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled = true;
 
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public abstract Bounds bounds { get; }
 
         internal bool Live { get { return enabled && !m_destroyed && gameObject.activeInHierarchy; } }
     }
@@ -33,7 +33,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
 
         public Transform transform { get { return collider == null ? null : collider.transform; } }
@@ -44,7 +43,7 @@ namespace UnityEngine
         internal static readonly HashSet<int> s_ignored = new HashSet<int>();
         static HashSet<(Collider, Collider)> s_contacts = new HashSet<(Collider, Collider)>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
             if (ignore) s_ignored.Add(key); else s_ignored.Remove(key);
@@ -95,7 +94,7 @@ namespace UnityEngine
             {
                 float t;
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && Hit(c.bounds, origin, direction, distance, out t))
-                    hits.Add(new RaycastHit { collider = c, distance = t, point = origin + direction * t });
+                    hits.Add(new RaycastHit { collider = c, distance = t });
             }
             return hits.ToArray();
         }

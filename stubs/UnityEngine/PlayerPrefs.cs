@@ -10,14 +10,10 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, KeyValuePair<string, string>> s_values = new Dictionary<string, KeyValuePair<string, string>>();
-        static string s_path;
         internal static bool s_loaded;
 
-        public static string FilePath
-        {
-            get { return s_path; }
-            set { s_path = value; s_loaded = false; }
-        }
+        /// <summary>Read on first use after EngineHost.Reset.</summary>
+        public static string FilePath;
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { string v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
@@ -31,13 +27,13 @@ namespace UnityEngine
         public static void Save()
         {
             Load();
-            if (s_path == null) return;
+            if (FilePath == null) return;
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, KeyValuePair<string, string>> e in s_values)
                 sb.Append(Escape(e.Key)).Append('\t').Append(e.Value.Key).Append('\t').Append(Escape(e.Value.Value)).Append('\n');
-            string dir = Path.GetDirectoryName(Path.GetFullPath(s_path));
+            string dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
             Directory.CreateDirectory(dir);
-            File.WriteAllText(s_path, sb.ToString());
+            File.WriteAllText(FilePath, sb.ToString());
         }
 
         static string Get(string key, string type)
@@ -58,8 +54,8 @@ namespace UnityEngine
             if (s_loaded) return;
             s_loaded = true;
             s_values.Clear();
-            if (s_path == null || !File.Exists(s_path)) return;
-            foreach (string line in File.ReadAllLines(s_path))
+            if (FilePath == null || !File.Exists(FilePath)) return;
+            foreach (string line in File.ReadAllLines(FilePath))
             {
                 string[] parts = line.Split('\t');
                 if (parts.Length == 3) s_values[Unescape(parts[0])] = new KeyValuePair<string, string>(parts[1], Unescape(parts[2]));

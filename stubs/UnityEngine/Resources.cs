@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Resources and TextAsset: loads files from the Resources folder of the build output
-// (.txt/.xml/.bytes as TextAsset, .png/.jpg as a blank Texture2D placeholder); null when missing.
+// (.txt/.xml as TextAsset, .png as a blank Texture2D placeholder); null when missing.
 using System;
 using System.IO;
 
@@ -14,9 +14,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly string[] TextExt = { ".txt", ".xml", ".bytes" }, ImageExt = { ".png", ".jpg" };
-
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        static readonly string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -30,8 +28,8 @@ namespace UnityEngine
                 if (!string.Equals(Path.GetFileNameWithoutExtension(file), name, StringComparison.OrdinalIgnoreCase)) continue;
                 string ext = Path.GetExtension(file).ToLowerInvariant();
                 Object asset = null;
-                if (Array.IndexOf(TextExt, ext) >= 0) asset = new TextAsset { m_text = File.ReadAllText(file) };
-                else if (Array.IndexOf(ImageExt, ext) >= 0) asset = new Texture2D();
+                if (ext == ".txt" || ext == ".xml") asset = new TextAsset { m_text = File.ReadAllText(file) };
+                else if (ext == ".png") asset = new Texture2D();
                 if (asset == null || !systemTypeInstance.IsInstanceOfType(asset)) continue;
                 asset.name = Path.GetFileNameWithoutExtension(file);
                 return asset;
