@@ -142,11 +142,15 @@ public class BattleTests
             d.Type("wait 1.3");
             Transform goblin = Enemies()[0].transform;
             Assert.Contains("panels: Panel HUD, Panel Pause", d.Type("click UiButton Pause", "show"));
+            Assert.Contains("nothing to tap named 'UiButton Spell Firewall'", d.Type("click UiButton Spell Firewall"));
             float x = goblin.position.x;
-            d.Type("wait 2", "click UiButton Music", "click UiButton Sound");
+            Assert.Contains("[Ad] banner Size_728x90 shown", d.Type("wait 2", "click UiButton Music", "click UiButton Sound"));
             Assert.Equal(x, goblin.position.x);
             Assert.False(PlayerState.Instance.MusicEnabled || PlayerState.Instance.SoundEnabled);
-            Assert.DoesNotContain("Panel Pause", d.Type("click UiButton Resume", "wait 0.5", "show"));
+            string s = d.Type("click UiButton Resume", "wait 0.5", "show");
+            Assert.Contains("[Ad] banner hidden", s);
+            Assert.DoesNotContain("Panel Pause", s);
+            Assert.Contains("mana: 100/100", s);
             Assert.True(goblin.position.x < x);
             Assert.Contains("Panel Pause", d.Type("key escape", "show"));
             Assert.Contains("Panel Pause", d.Type("click UiButton Resume", "focus off", "show"));

@@ -131,7 +131,8 @@ public class PopupTests
                 Assert.Equal("Panel HUD, Panel StageComplete, Panel PopEarned", Panels(d, "wait 5.1"));
                 d.Type("click UiButton Earned Ok");
             }
-            Assert.Equal("Panel HUD, Panel StageComplete", Panels(d, "click UiButton Share", "click UiButton Share Back"));
+            Assert.Contains("nothing to tap named 'UiButton Share Twitter'", d.Type("click UiButton Share", "click UiButton Share Twitter", "wait 5.1"));
+            Assert.Equal("Panel HUD, Panel StageComplete", Panels(d, "click UiButton Share Back"));
             Assert.Contains("coins: 26020", d.Type("show"));
         }
     }

@@ -96,6 +96,7 @@ public static class GameViewScene
         uiCam.depth = 1f;
         Transform ui = root.transform;
         GameGuiState gui = root.gameObject.AddComponent<GameGuiState>();
+        root.gameObject.AddComponent<TapShowBanner>(); // the banner over the pause and end-of-stage panels
         gui.UiCam = uiCam;
         gui.GameCam = cam;
         gui.SpellCursorRef = cursor;
@@ -149,6 +150,7 @@ public static class GameViewScene
 
         // Pause
         UIPanel pause = gui.PanelPause = Panel("Panel Pause", ui, -20f);
+        Widget("Input Catcher", pause.transform, 0f, 0f, 1920f, 1080f).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 1f); // over the HUD, behind the buttons
         Button("UiButton Resume", pause.transform, "ClosePause", 0f, 200f);
         Button("UiButton Music", pause.transform, "Pause_ToggleMusic", -250f, 0f);
         Button("UiButton Sound", pause.transform, "Pause_ToggleSound", 0f, 0f);
@@ -172,9 +174,13 @@ public static class GameViewScene
 
         // Share, free coins (links to the social pages and the store; the earned bonus comes back later)
         UIPanel share = gui.PanelShare = Panel("Panel Share", ui, -30f);
-        Link(Button("UiButton Share Facebook", share.transform, "Share_Facebook", -300f, 0f), "Share Facebook").Facebook = true;
-        Link(Button("UiButton Share Google", share.transform, "Share_Google", 0f, 0f), "Share Google").Google = true;
-        Link(Button("UiButton Share Twitter", share.transform, "Share_Twitter", 300f, 0f), "Share Twitter").Twitter = true;
+        FreeCoinsEnabler shared = share.gameObject.AddComponent<FreeCoinsEnabler>();
+        shared.Like = Button("UiButton Share Facebook", share.transform, "Share_Facebook", -300f, 0f).gameObject;
+        Link(shared.Like.GetComponent<GameButtonSender>(), "Share Facebook").Facebook = true;
+        shared.Google = Button("UiButton Share Google", share.transform, "Share_Google", 0f, 0f).gameObject;
+        Link(shared.Google.GetComponent<GameButtonSender>(), "Share Google").Google = true;
+        shared.Tweet = Button("UiButton Share Twitter", share.transform, "Share_Twitter", 300f, 0f).gameObject;
+        Link(shared.Tweet.GetComponent<GameButtonSender>(), "Share Twitter").Twitter = true;
         Button("UiButton Share Back", share.transform, "BackFromShare", -800f, 480f);
         UIPanel free = gui.PanelFreeCoins = Panel("Panel FreeCoins", ui, -40f);
         FreeCoinsEnabler enabler = free.gameObject.AddComponent<FreeCoinsEnabler>();
