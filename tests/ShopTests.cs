@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -99,7 +100,9 @@ public class ShopTests
             string s = d.Type("click UiButton Splash", "click UiButton FreeCoins", "click UiButton Offers", "wait 1", "show");
             Assert.Contains("[Ad] offer wall shown and closed", s);
             Assert.Contains("panels: Panel FreeCoins\ncoins: 0", s);
-            TapjoyPlugin.AwardPointsForTest(300);
+            // As if the player completed an offer worth 300 points
+            typeof(TapjoyPlugin).GetField("s_points", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 300);
+            TapjoyPlugin.tapPointsEarned(300);
             s = d.Type("wait 0.1", "show");
             Assert.Contains("panels: Panel Earned\ncoins: 300", s);
             Assert.Contains("300 Free Coins.", s);

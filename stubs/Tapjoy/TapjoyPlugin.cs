@@ -1,6 +1,6 @@
 // Stands in for the Tapjoy ad SDK's plug-in class: it connects and serves banner and full-screen ads
 // (printed, never shown); the offer wall opens and closes at once; no offer is completed here, so the
-// points balance stays 0 unless test code awards points.
+// points balance stays 0.
 using System;
 using System.Collections.Generic;
 
@@ -111,12 +111,5 @@ public static class TapjoyPlugin
         }
         s_points -= points;
         spendTapPointsSucceeded?.Invoke(s_points);
-    }
-
-    /// <summary>For test code only: as if the player completed an offer worth these points.</summary>
-    public static void AwardPointsForTest(int points)
-    {
-        s_points += points;
-        tapPointsEarned?.Invoke(points);
     }
 }
