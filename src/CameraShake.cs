@@ -120,6 +120,7 @@ class CameraShake : MonoBehaviour
 			m_target.x = m_right ? 
 							UnityEngine.Random.Range(Intensity/3.0f, Intensity) : 
 							UnityEngine.Random.Range(-Intensity, -(Intensity/3.0f));
+			m_right = !m_right;
 			m_target.y = -vertChange;
 		}
 		

@@ -172,9 +172,14 @@ class LevelManager: MonoBehaviour
             return;
         }
 
-        if(WaitingForBoss)
+        if(WaitingForBoss && m_queueToSpawn.Count == 0)
 		{
-			if(!GameGuiState.Instance.BossTween.AnyOn && UnitFactory.Instance.AliveUnitsCount == 0)
+			if(CurrentLevel.BossId == m_withoutBoss)
+			{
+				WaitingForBoss = false;
+				GameState.Instance.EndStage(true);
+			}
+			else if(!GameGuiState.Instance.BossTween.AnyOn && UnitFactory.Instance.AliveUnitsCount == 0)
 			{
 				GameGuiState.Instance.BossTween.StartTween();
 			}
@@ -219,15 +224,8 @@ class LevelManager: MonoBehaviour
             UnitInstance u = m_queueUnits.Dequeue();
             if(m_queueUnits.Count == 0)
             {
-                //when dequeued all regular units then queue boss
-                if (CurrentLevel.BossId == m_withoutBoss)
-                {
-                    GameState.Instance.EndStage(true);
-                }
-                else
-                {   
-                    WaitingForBoss = true;
-                }
+                //when dequeued all regular units then queue boss (or the end of a stage without one)
+                WaitingForBoss = true;
             }
 
             if(PlayerState.Instance.Difficulty == EDifficulty.Easy && !u.SpawnOnEasy)

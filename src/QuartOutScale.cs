@@ -36,7 +36,7 @@ public class QuartOutScale : MonoBehaviour
 		
 		if(m_time >= MaxTime)
 		{
-			m_cur = MaxSize;
+			m_cur = 0.0f;
 			m_on = false;
 			
 			if(TweenEnded != null)

@@ -41,13 +41,13 @@ public class SpellMovement : MonoBehaviour
     public bool TimerHitOn
     {
         get { return m_timerHitOn; }
-        set { m_timerHitOn = true; }
+        set { m_timerHitOn = value; }
     }
 
     public bool TimerWalkOn
     {
         get { return m_timerWalkOn; }
-        set { m_timerWalkOn = true; }
+        set { m_timerWalkOn = value; }
     }
 
     public void Update()

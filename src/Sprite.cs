@@ -53,7 +53,9 @@ public class Sprite : MonoBehaviour
 
     public void RandomizeFrame()
     {
-        AnimCurrentRef.CurrentFrame = Random.Range(0, AnimCurrentRef.FrameRefs.Length - 1);
+        AnimCurrentRef.FrameRefs[AnimCurrentRef.CurrentFrame].SetActive(false);
+        AnimCurrentRef.CurrentFrame = Random.Range(0, AnimCurrentRef.FrameRefs.Length);
+        AnimCurrentRef.FrameRefs[AnimCurrentRef.CurrentFrame].SetActive(true);
     }
 
     public void EndInOneFrame()

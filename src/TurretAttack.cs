@@ -55,6 +55,7 @@ public class TurretAttack : MonoBehaviour
     public void Deactivate()
     {
         m_attack = false;
+        StopAllCoroutines();
 
         State.TurretDectivated();
     }

@@ -35,6 +35,7 @@ public class TurretBuff : MonoBehaviour
         CritRateAmount = amount;
         CritRateLength = time;
         CritRateOn = true;
+        m_critRateTimer = 0.0f;
     }
 
     public void AttackSpeed(float time, float amount)
@@ -42,6 +43,7 @@ public class TurretBuff : MonoBehaviour
         SpeedAmount = amount;
         SpeedLength = time;
         SpeedOn = true;
+        m_speedTimer = 0.0f;
     }
 
     public void ResetState()

@@ -65,7 +65,7 @@ public class TurretControllerAi : MonoBehaviour
             bool random = UnityEngine.Random.Range(0.0f, 1.0f) >= 0.9f;
             if (random)
             {
-                Transform go = State.UnitsRoot.GetChild(UnityEngine.Random.Range(0, State.UnitsRoot.childCount - 1));
+                Transform go = State.UnitsRoot.GetChild(UnityEngine.Random.Range(0, State.UnitsRoot.childCount));
                 if (go.gameObject.layer != LayersHelper.UnitEnemy)
                 {
                     return;

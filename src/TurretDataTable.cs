@@ -42,7 +42,7 @@ public class TurretDataTable : MonoBehaviour
                 for (int e = 0; e < 3; ++e)
                 {
                     // EntryTypes = 3
-                    dataTable[w, r, e] = float.Parse(damages[e]);
+                    dataTable[w, r, e] = float.Parse(damages[e], System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }

@@ -14,11 +14,12 @@ internal static class TurretDeserializer
         {
             using (XmlReader reader = XmlReader.Create(textReader))
             {
-                while (reader.Read())
+                while (!reader.EOF)
                 {
                     // if not an element we don't care
                     if (!reader.IsStartElement())
                     {
+                        reader.Read();
                         continue;
                     }
 
@@ -67,10 +68,12 @@ internal static class TurretDeserializer
 
                         case "TurretData":
                             // no action here we don't care here (go to next "iterator" on next tag :D )
+                            reader.Read();
                             break;
 
                         default:
                             Debug.LogError("DEFENDER: Tag not deserialized: " + reader.Name);
+                            reader.Read();
                             break;
                     }
                 }

@@ -403,6 +403,7 @@ public class UnitHit : MonoBehaviour
 							State.AttackRef.StopAttacking();
 						}
 						m_pushedByGolem = true;
+						m_pushedTimer = 0f;
 						m_pushedSrc = this.transform.position;
 						m_pushedDest = this.transform.position + new Vector3(300f * ScreenHelper.NativePx, 0f, 0f);
 					}

@@ -102,7 +102,7 @@ public class UnitMovement : MonoBehaviour
 
 			m_transform.Translate(m_velocity * Time.deltaTime);
 			// Any overshoot is clamped back to the stop line before AtStopDistance runs.
-			if (m_transform.position.x <= StopDistancePx)
+			if (GoLeft && m_transform.position.x <= StopDistancePx)
 			{
 				m_transform.position = new Vector3(StopDistancePx, m_transform.position.y, m_transform.position.z);
 				State.AtStopDistance();

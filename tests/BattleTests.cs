@@ -164,6 +164,32 @@ public class BattleTests
     }
 
     [Fact]
+    public void UnitsWaitingForTheOnlySlotComeBeforeTheStageEndsOrTheBossAppears()
+    {
+        foreach (string boss in new[] { "0", "10" })
+        {
+            using (var d = new Driver(Driver.Returning))
+            {
+                d.Type("click UiButton Splash", "click UiButton Battle");
+                Assert.True(Until(d, () => LevelManager.Instance != null, 3f));
+                var levels = (System.Collections.Generic.SortedDictionary<int, LevelData>)typeof(LevelManager).GetField("m_levelsCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(LevelManager.Instance);
+                levels[0] = LevelDeserializer.Deserialize("<LevelData><TicksPerSecond>10</TicksPerSecond><UnitSlots>1</UnitSlots><Background>1</Background><BossId>" + boss + "</BossId><BossId2>0</BossId2><Units>"
+                    + "<UnitInstance><TemplateId>1</TemplateId><Tick>0</Tick><Rail>3</Rail><SpawnOnEasy>true</SpawnOnEasy><SpawnOnHard>true</SpawnOnHard></UnitInstance>"
+                    + "<UnitInstance><TemplateId>2</TemplateId><Tick>1</Tick><Rail>3</Rail><SpawnOnEasy>true</SpawnOnEasy><SpawnOnHard>true</SpawnOnHard></UnitInstance></Units></LevelData>");
+                LevelManager.Instance.RestartStage();
+                Assert.True(Until(d, () => Enemies().Any(), 3f));
+                UnitState goblin = Enemies()[0];
+                d.Type("touch 1800 540");
+                GameGuiState gui = GameGuiState.Instance;
+                Assert.True(Until(d, () => goblin.IsDead, 10f, () => goblin));
+                d.Type("release");
+                Assert.True(Until(d, () => Enemies().Any(u => u.StatsRef.Current.Name == "Archer") || gui.PanelStageComplete.gameObject.activeSelf || gui.BossTween.AnyOn, 10f));
+                Assert.Contains(Enemies(), u => u.StatsRef.Current.Name == "Archer");
+            }
+        }
+    }
+
+    [Fact]
     public void LevelsAreReadFromXmlAndEveryShippedLevelUsesKnownUnits()
     {
         LevelData l = LevelDeserializer.Deserialize("<LevelData><TicksPerSecond>12.5</TicksPerSecond><UnitSlots>7</UnitSlots><Background>3</Background>"

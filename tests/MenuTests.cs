@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,18 @@ public class MenuTests
             Assert.Equal(EngineHost.Find("UiButton waterTurret1").transform.position, MenuGuiState.Instance.SelectedSign.transform.position);
             d.Restart();
             Assert.Equal("waterTurret1", PlayerState.Instance.TurretMidId);
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                d.Restart();
+                Assert.Contains("Water turret I | Damage 8, attack speed 1,2 |", d.Type("click UiButton Splash", "click UiButton Weapon", "click UiButton WeaponTypes", "click UiButton waterTurret1", "show"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 

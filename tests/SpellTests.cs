@@ -181,7 +181,7 @@ public class SpellTests
 
             Assert.Contains("mana: 200/300", d.Type("wait 5.1", "click UiButton Spell BuffAttackSpeed", "show"));
             Assert.True(OutOfMana(1));
-            d.Type("wait 5");
+            d.Type("wait 5.2");
             Assert.All(turrets, t => Assert.Equal(new[] { 0f, 5f }, new[] { t.BuffRef.AttackSpeedBonus, t.CritRateSum }));
             Assert.Contains("mana: 150/300", d.Type("click UiButton Spell BuffAttackSpeed", "show"));
         }

@@ -190,7 +190,7 @@ namespace UnityEngine
             Call(b, on ? "OnEnable" : "OnDisable", null, false);
         }
 
-        static void StopCoroutines(MonoBehaviour b)
+        internal static void StopCoroutines(MonoBehaviour b)
         {
             foreach (Coroutine c in b.m_routines) c.Kill();
             b.m_routines.Clear();

@@ -87,6 +87,8 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_routines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
+
+        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
     }
 
     /// <summary>Base of the values a coroutine may yield.</summary>
