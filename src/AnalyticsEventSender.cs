@@ -42,6 +42,6 @@ internal class AnalyticsEventSender : MonoBehaviour
 
 	void SendEvent()
 	{
-		AnalyticsWrapper.SendEvent(EventCategory, EventAction, (EventLabel == "this" ? gameObject.name : EventLabel));
+		AnalyticsWrapper.SendEvent(EventCategory, EventAction, (EventLabel == "this" ? gameObject.name : EventLabel), EventValue);
 	}
 }

@@ -20,9 +20,9 @@ internal class CreditsSetup : MonoBehaviour
 
 			CreditsEntry prev = null;
 
-			while ((linia = sr.ReadLine()) != null)
+			while ((linia = sr.ReadLine()) != null || topText + botText != string.Empty)
 			{
-				linia = linia.Trim();
+				linia = (linia ?? string.Empty).Trim();
 				if (linia == string.Empty)
 				{
 					GameObject o = (GameObject)Instantiate(PrefabEntry);

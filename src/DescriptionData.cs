@@ -41,6 +41,10 @@ public class DescriptionData : MonoBehaviour
 			while (sr.ReadLine() != null)
 			{
 				string id = sr.ReadLine();
+				if (id == null)
+				{
+					break;
+				}
 				if (id[0] != '!')
 				{
 					Debug.LogError("DEFENDER: Desc parsing error: " + id);
@@ -80,6 +84,7 @@ public class DescriptionData : MonoBehaviour
 				if (s_descs.ContainsKey(id.Substring(1)))
 				{
 					Debug.LogError("DEFENDER: Desc id already exists: " + id);
+					continue;
 				}
 				Desc d = new Desc()
 				{

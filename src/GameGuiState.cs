@@ -269,13 +269,13 @@ public class GameGuiState : MonoBehaviour {
     }
     public void PanelFadedIn(GameObject sender) {
         Debug.Log("DEFENDER: ended opening: " + sender);
-        if (sender == PanelHUD) {
+        if (sender == PanelHUD.gameObject) {
             GameState.Instance.GameStopped = false;
         }
     }
     public void PanelFadedOut(GameObject sender) {
         Debug.Log("DEFENDER: ended closing: " + sender);
-        if (sender == PanelHUD) {
+        if (sender == PanelHUD.gameObject) {
             GameState.Instance.GameStopped = true;
         }
         sender.SetActiveRecursively(false);
@@ -580,7 +580,7 @@ public class GameGuiState : MonoBehaviour {
         }
         if (PanelRate.gameObject.activeSelf || PanelPopAdfree.gameObject.activeSelf || PanelPopComic.gameObject.activeSelf || 
             PanelPopFreeCoins.gameObject.activeSelf || PanelPopUnlimited.gameObject.activeSelf || PanelStageComplete.gameObject.activeSelf 
-            || PanelStageFailed.gameObject.activeSelf || TapShowFullscreen.Opened) {
+            || PanelStageFailed.gameObject.activeSelf || PanelPopFacebook.gameObject.activeSelf || PanelPopTwitter.gameObject.activeSelf || TapShowFullscreen.Opened) {
             return true;
         }
         return false;

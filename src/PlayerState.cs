@@ -268,6 +268,7 @@ public class PlayerState : MonoBehaviour
         }
         else
         {
+            slot.enabled = true;
             slot.spriteName = "Spell" + spell.ToString();
         }
         slot.gameObject.name = "UiButton Spell "+spell.ToString();

@@ -52,6 +52,9 @@ public class SliderTweener : MonoBehaviour {
                     m_tweenTo -= 1f;
                     m_tweenTime = 0f;
                     m_over = false;
+                } else {
+                    m_tweenTo = 1f;
+                    m_over = false;
                 }
 
                 if (OnOverFlow != null) {

@@ -11,7 +11,7 @@ public class StageNumberUpdater : MonoBehaviour
 
 	public Transform TargetSafe { get { return Target != null ? Target : transform; } }
 	public Transform Target;
-	private float orgX;
+	private float? orgX;
 
 	void Start()
 	{
@@ -58,8 +58,8 @@ public class StageNumberUpdater : MonoBehaviour
 
 		if (SplitLines)
 		{
-			if (orgX == 0) orgX = TargetSafe.localPosition.x;
-			offset = offset * 1.15f + orgX;
+			if (orgX == null) orgX = TargetSafe.localPosition.x;
+			offset = offset * 1.15f + orgX.Value;
 		}
 
 		TargetSafe.localPosition = new Vector3(offset, 0, -200);

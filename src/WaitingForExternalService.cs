@@ -28,7 +28,7 @@ class WaitingForExternalService : MonoBehaviour
         m_focused = true;
     }
 
-    void OnGui()
+    void OnGUI()
     {
         if (asd != null)
             GUILayout.Label(asd);
