@@ -63,8 +63,7 @@ internal class CreditsSetup : MonoBehaviour
 			}
 		}
 
-		Transform go = transform.GetChild(transform.childCount - 1);
-		EndCube.transform.parent = go;
+		EndCube.transform.parent = transform.GetChild(transform.childCount - 1);
 		EndCube.transform.localPosition = Vector3.zero;
 	}
 }

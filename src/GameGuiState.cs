@@ -231,7 +231,7 @@ public class GameGuiState : MonoBehaviour {
     }
 
     public void HpChanged(float current, float last, float max) {
-        float cur = ((float)current) / ((float)max);
+        float cur = current / max;
         HPBarRef.Set(cur);
 
         //alert if lower
@@ -251,7 +251,7 @@ public class GameGuiState : MonoBehaviour {
     }
 
     public void ManaChanged(float current, float max) {
-        float cur = ((float)current) / ((float)max);
+        float cur = current / max;
         ManaBarRef.Set(cur);
 
         if (m_alertLowHpMana == null || !m_alertLowHpMana.activeSelf) {

@@ -535,8 +535,7 @@ public class MenuGuiState : MonoBehaviour
 
 		this.Selected = sender.name.Split(' ')[1];
 		UpdateDescription(this.Selected, DescriptionData.Get(this.Selected));
-		var go = SelectedGob.GetComponent<GameButtonSender>();
-		if (go != null)
+		if (SelectedGob.GetComponent<GameButtonSender>() != null)
 		{
 			SelectedSign.SetActive(true);
 			SelectedSign.transform.position = SelectedGob.transform.position;
@@ -837,9 +836,8 @@ public class MenuGuiState : MonoBehaviour
 
 					string[] lines = desc.Format.Split('\n');
 					string format = lines[0] + "\n" + lines[1] + "\n" + lines[2] + "\n" + lines[3] + "\n" + "MAX";
-					string txt = string.Format(NumericHelper.Culture, format,
+					DescSpellLabel.text = string.Format(NumericHelper.Culture, format,
 						spellImp.Damage, spellImp.Dps, spellImp.Time, (spellImp.Power <= 1f) ? spellImp.Power * 100f : spellImp.Power, "[SPD]", spellImp.Count, spellImp.ManaCost, roman);
-					DescSpellLabel.text = txt;
 				}
 				else
 				{
@@ -849,10 +847,9 @@ public class MenuGuiState : MonoBehaviour
 					string[] lines = desc.Format.Split('\n');
 					string format = (spellLvl >= 0) ? desc.Format : (lines[0] + "\n" + lines[1] + "\n" + lines[2] + "\n" + "\n" + lines[4]);
 
-					string txt = string.Format(NumericHelper.Culture, format,
+					DescSpellLabel.text = string.Format(NumericHelper.Culture, format,
 						spellImp.Damage, spellImp.Dps, spellImp.Time, (spellImp.Power <= 1f) ? spellImp.Power * 100f : spellImp.Power, "[SPD]", spellImp.Count, spellImp.ManaCost, roman,
 						spellImpNext.Damage, spellImpNext.Dps, spellImpNext.Time, (spellImpNext.Power <= 1f) ? spellImpNext.Power * 100f : spellImpNext.Power, "[SPD]Next", spellImpNext.Count, spellImpNext.ManaCost);
-					DescSpellLabel.text = txt;
 				}
 
 				break;

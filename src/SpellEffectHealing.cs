@@ -19,14 +19,10 @@ public class SpellEffectHealing : MonoBehaviour
         const int halfHealthPerSec = 10;
         for (int i = 0; i < halfHealthPerSec; i++)
         {
-            Vector3 pos1;
-            {
-                Vector3 vec = new Vector3();
-                vec.x = UnityEngine.Random.Range(left, right);
-                vec.y = UnityEngine.Random.Range(-0.5f, 0.5f);
-                vec.z = pos.z;
-                pos1 = vec;
-            }
+            Vector3 pos1 = new Vector3();
+            pos1.x = UnityEngine.Random.Range(left, right);
+            pos1.y = UnityEngine.Random.Range(-0.5f, 0.5f);
+            pos1.z = pos.z;
 
             s_particlesNum++;
             SpellState sState = SpellFactory.Instance.SpawnSpell(EffectHeal, pos1, pos1, LayersHelper.ComicEffect, pos.z - 0.1f);

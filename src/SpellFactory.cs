@@ -67,7 +67,7 @@ public class SpellFactory : MonoBehaviour
 
     public void FillPool(string spellId)
     {
-        GameObject go = s_spellsTemplates[spellId.ToString()];
+        GameObject go = s_spellsTemplates[spellId];
         for (int i = 0; i < SpellsPool.CreateRate; i++)
         {
             GameObject instance = (GameObject) Instantiate(go);

@@ -59,7 +59,7 @@ public class SpellMovement : MonoBehaviour
         else if (m_moving && !IgnoreMovement)
         {
             float delta = State.StatsRef.Speed*ScreenHelper.BaseSpeedUnit*Time.deltaTime;
-            Vector3 trans = (Vector3) (m_dir*delta);
+            Vector3 trans = m_dir*delta;
             if (State.MeteorRef != null && State.MeteorRef.IsWaiting)
             {
                 trans = Vector3.zero;
