@@ -11,16 +11,16 @@ internal class CreditsEntry : MonoBehaviour
 
 	public void RecalcSize()
 	{
-		Vector2 toH = Top.font.CalculatePrintedSize(Top.text, false, UIFont.SymbolStyle.None);
-		toH *= Top.transform.localScale.y;
-		TextHeight = toH.y;
+		Vector2 topSize = Top.font.CalculatePrintedSize(Top.text, false, UIFont.SymbolStyle.None);
+		topSize *= Top.transform.localScale.y;
+		TextHeight = topSize.y;
 
 		if (Bottom != null)
 		{
-			Vector2 tmp = Bottom.font.CalculatePrintedSize(Bottom.text, false, UIFont.SymbolStyle.None);
-			tmp *= Bottom.transform.localScale.y;
-			Bottom.transform.localPosition = new Vector3(0, -(toH.y + InterLine), 0);
-			TextHeight += tmp.y + InterLine;
+			Vector2 bottomSize = Bottom.font.CalculatePrintedSize(Bottom.text, false, UIFont.SymbolStyle.None);
+			bottomSize *= Bottom.transform.localScale.y;
+			Bottom.transform.localPosition = new Vector3(0, -(topSize.y + InterLine), 0);
+			TextHeight += bottomSize.y + InterLine;
 		}
 	}
 }

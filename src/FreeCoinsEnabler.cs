@@ -24,10 +24,10 @@ public class FreeCoinsEnabler : MonoBehaviour
 
 	public void UpdateBlocked()
 	{
-		bool QQ = true;
-		if (Rate != null) ShopIconsBlocker.UpdateItem(Rate, PlayerPrefsAdv.GetBool(Popups.RateOpenedKey, false) == QQ);
-		if (Like != null) ShopIconsBlocker.UpdateItem(Like, PlayerPrefsAdv.GetBool(Popups.FacebookOpenedKey, false) == QQ);
-		if (Tweet != null) ShopIconsBlocker.UpdateItem(Tweet, PlayerPrefsAdv.GetBool(Popups.TwitterOpenedKey, false) == QQ);
-		if (Google != null) ShopIconsBlocker.UpdateItem(Google, PlayerPrefsAdv.GetBool(Popups.GoogleOpenedKey, false) == QQ);
+		bool opened = true;
+		if (Rate != null) ShopIconsBlocker.UpdateItem(Rate, PlayerPrefsAdv.GetBool(Popups.RateOpenedKey, false) == opened);
+		if (Like != null) ShopIconsBlocker.UpdateItem(Like, PlayerPrefsAdv.GetBool(Popups.FacebookOpenedKey, false) == opened);
+		if (Tweet != null) ShopIconsBlocker.UpdateItem(Tweet, PlayerPrefsAdv.GetBool(Popups.TwitterOpenedKey, false) == opened);
+		if (Google != null) ShopIconsBlocker.UpdateItem(Google, PlayerPrefsAdv.GetBool(Popups.GoogleOpenedKey, false) == opened);
 	}
 }

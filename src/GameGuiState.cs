@@ -194,8 +194,8 @@ public class GameGuiState : MonoBehaviour {
         int rewardXp = PlayerState.Instance.Xp + PlayerState.Instance.XpStage;
 
         int curTier = Mathf.Min(PlayerState.Instance.TierAvailable, PlayerState.Instance.MaxTier);
-        int minXpNeede = PlayerState.Instance.TierMinLevel[curTier];
-        float minXp = PlayerState.Instance.XpTable[minXpNeede];
+        int minXpNeeded = PlayerState.Instance.TierMinLevel[curTier];
+        float minXp = PlayerState.Instance.XpTable[minXpNeeded];
         int nextTier = Mathf.Min(PlayerState.Instance.TierAvailable + 1, PlayerState.Instance.MaxTier);
         int nextXpNeeded = PlayerState.Instance.TierMinLevel[nextTier];
         float nextXp = PlayerState.Instance.XpTable[nextXpNeeded];
@@ -256,8 +256,8 @@ public class GameGuiState : MonoBehaviour {
 
         if (m_alertLowHpMana == null || !m_alertLowHpMana.activeSelf) {
             if (cur <= 0.4f) {
-                Vector3 halfSize = this.HPBarRef.transform.position / 2f;
-                m_alertLowHpMana = ComicEffect.Spawn(ComicEffect.LowManaId, halfSize, true, DepthHelper.Near).gameObject;
+                Vector3 spawnPos = this.HPBarRef.transform.position / 2f;
+                m_alertLowHpMana = ComicEffect.Spawn(ComicEffect.LowManaId, spawnPos, true, DepthHelper.Near).gameObject;
             }
         }
     }

@@ -561,10 +561,10 @@ public class MenuGuiState : MonoBehaviour
 		if (!AllowSetSpell)
 			return;
 		SetSpell(1, DescSpellSprite.spriteName);
-		UISprite lbl = sender.GetComponent<UISprite>();
-		string oldId = lbl.spriteName;
-		lbl.spriteName = DescSpellSprite.spriteName;
-		lbl.enabled = true;
+		UISprite sprite = sender.GetComponent<UISprite>();
+		string oldId = sprite.spriteName;
+		sprite.spriteName = DescSpellSprite.spriteName;
+		sprite.enabled = true;
 		CheckDuplicatedSpells(1, DescSpellSprite.spriteName, oldId);
 	}
 
@@ -573,10 +573,10 @@ public class MenuGuiState : MonoBehaviour
 		if (!AllowSetSpell)
 			return;
 		SetSpell(2, DescSpellSprite.spriteName);
-		UISprite lbl = sender.GetComponent<UISprite>();
-		string oldId = lbl.spriteName;
-		lbl.spriteName = DescSpellSprite.spriteName;
-		lbl.enabled = true;
+		UISprite sprite = sender.GetComponent<UISprite>();
+		string oldId = sprite.spriteName;
+		sprite.spriteName = DescSpellSprite.spriteName;
+		sprite.enabled = true;
 		CheckDuplicatedSpells(2, DescSpellSprite.spriteName, oldId);
 	}
 
@@ -585,10 +585,10 @@ public class MenuGuiState : MonoBehaviour
 		if (!AllowSetSpell)
 			return;
 		SetSpell(3, DescSpellSprite.spriteName);
-		UISprite lbl = sender.GetComponent<UISprite>();
-		string oldId = lbl.spriteName;
-		lbl.spriteName = DescSpellSprite.spriteName;
-		lbl.enabled = true;
+		UISprite sprite = sender.GetComponent<UISprite>();
+		string oldId = sprite.spriteName;
+		sprite.spriteName = DescSpellSprite.spriteName;
+		sprite.enabled = true;
 		CheckDuplicatedSpells(3, DescSpellSprite.spriteName, oldId);
 	}
 

@@ -6,17 +6,17 @@ static class Script
 {
 	static void Main(string[] args)
 	{
-		string[] directories = Directory.GetFiles(".", "*.atlas");
+		string[] files = Directory.GetFiles(".", "*.atlas");
 		try
 		{
-			string read = directories[0];
-			using (StreamReader sr = new StreamReader(read))
+			string path = files[0];
+			using (StreamReader sr = new StreamReader(path))
 			{
 				string text = sr.ReadToEnd();
 				string[] split = Regex.Split(text, "\n\n");
 				for (int i = 0; i < split.Length; i++)
 				{
-					string name = Path.GetFileNameWithoutExtension(read) + (i + 1 == 1 ? string.Empty : "" + (i + 1)) + ".txt";
+					string name = Path.GetFileNameWithoutExtension(path) + (i + 1 == 1 ? string.Empty : "" + (i + 1)) + ".txt";
 					Console.WriteLine(name);
 					using (StreamWriter sw = new StreamWriter(name))
 					{

@@ -3,7 +3,7 @@ using UnityEngine;
 ///buffs critical rate
 class SpellEffectBuffCrit
 {
-    public static readonly string EffectHeal = "13932782274";
+    public static readonly string EffectBuff = "13932782274";
 
     public SpellState State;
     public SpellState Down;
@@ -24,7 +24,7 @@ class SpellEffectBuffCrit
             p.z = pos.z;
             s_particlesNum++;
 
-            SpellState spell = SpellFactory.Instance.SpawnSpell(EffectHeal, p, p, LayersHelper.ComicEffect, pos.z - 0.1f);
+            SpellState spell = SpellFactory.Instance.SpawnSpell(EffectBuff, p, p, LayersHelper.ComicEffect, pos.z - 0.1f);
             spell.StatsRef.WalkTime = si.Time;
             spell.SpriteRef.RandomizeFrame();
 

@@ -16,8 +16,8 @@ public class SpellEffectHealing : MonoBehaviour
         float left = ScreenHelper.NativeEdgeLeft;
         float right = ScreenHelper.NativeEdgeLeft + (PlayerState.Instance.WallRef.Edge - 50) * ScreenHelper.NativePx;
 
-        const int halfHealthPerSec = 10;
-        for (int i = 0; i < halfHealthPerSec; i++)
+        const int particleCount = 10;
+        for (int i = 0; i < particleCount; i++)
         {
             Vector3 pos1 = new Vector3();
             pos1.x = UnityEngine.Random.Range(left, right);

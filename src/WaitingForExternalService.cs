@@ -8,7 +8,7 @@ using UnityEngine;
 class WaitingForExternalService : MonoBehaviour
 {
     bool m_focused;
-    string asd;
+    string m_status;
 
     public static void Spawn(string label, string keyEarned, int yangs, int coins, bool checkFocus = true)
     {
@@ -30,8 +30,8 @@ class WaitingForExternalService : MonoBehaviour
 
     void OnGUI()
     {
-        if (asd != null)
-            GUILayout.Label(asd);
+        if (m_status != null)
+            GUILayout.Label(m_status);
     }
 
     IEnumerator PostRate(string keyEarned, int yangs, int coins, bool checkFocus)
@@ -39,25 +39,25 @@ class WaitingForExternalService : MonoBehaviour
         float started = Time.realtimeSinceStartup;
         m_focused = false;
 
-        asd = "wait time";
+        m_status = "wait time";
         while (Time.realtimeSinceStartup < started + 2.0f) // 2 seconds for safety
             yield return new WaitForEndOfFrame();
 
-        asd = "wait for focus";
+        m_status = "wait for focus";
         if (checkFocus)
         {
             while (!m_focused && Time.realtimeSinceStartup < started + 5.0f) // 5 seconds = no focus after market/facebook
                 yield return new WaitForEndOfFrame();
         }
 
-        asd = "post focus";
+        m_status = "post focus";
         if (FreeCoinsEnabler.Instance != null)
             FreeCoinsEnabler.Instance.UpdateBlocked();
 
         Popups.EarnBonus(keyEarned, yangs, coins);
 
         DestroyImmediate(gameObject);
-        asd = "done";
+        m_status = "done";
         yield break;
     }
 }

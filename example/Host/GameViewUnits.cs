@@ -217,7 +217,7 @@ static class GameViewUnits
         SpellState heal = Spell(root, SpellEffectHealing.EffectHeal, new AttackData { WalkTime = 1.5f, FpsWalk = 10, FpsHit = 10 }, 40f, 40f);
         heal.HealingRef = heal.gameObject.AddComponent<SpellEffectHealing>();
         heal.HealingRef.State = heal;
-        foreach (string id in new[] { SpellEffectBuffSpeed.EffectHeal, SpellEffectBuffCrit.EffectHeal })
+        foreach (string id in new[] { SpellEffectBuffSpeed.EffectBuff, SpellEffectBuffCrit.EffectBuff })
         {
             Spell(root, id, new AttackData { WalkTime = 10f, FpsWalk = 10, FpsHit = 10 }, 40f, 40f);
         }
