@@ -49,8 +49,8 @@ class BorderSetter : MonoBehaviour
 		float pushDepth = ScreenHelper.SceneDepth/2; // horizontally oriented triggers need to be inline with all elements
 		
 		// The visible edges are at y = 0.5 and y = -0.5, so these boxes sit above and below them.
-		Top.transform.position = new Vector3(centerX, 0.5f + borderSize.y, pushDepth);
-		Bottom.transform.position = new Vector3(centerX, -0.5f - borderSize.y, pushDepth);
+		Top.transform.position = new Vector3(centerX, ScreenHelper.EdgeTop + borderSize.y, pushDepth);
+		Bottom.transform.position = new Vector3(centerX, ScreenHelper.EdgeBottom - borderSize.y, pushDepth);
 		
 		// Side boxes move outward from the left and right screen edges by one thickness.
 		Left.transform.position = new Vector3(ScreenHelper.NativeEdgeLeft - borderSize.y, 0, pushDepth);

@@ -24,7 +24,7 @@ class LevelManager: MonoBehaviour
 
     public int CurrentLevelNum { get; private set; }
 
-    public int CurrentLevelNumWrapped { get { return (int)Mathf.Repeat(CurrentLevelNum, 100); } }
+    public int CurrentLevelNumWrapped { get { return (int)Mathf.Repeat(CurrentLevelNum, PlayerState.StagesPerEndless); } }
 	public float CurrentTime { get; private set; }
 	public float CurrentTimeVisible { get; private set; }
 	public float CurrentLevelDuration { get; private set; }

@@ -344,7 +344,7 @@ public class PlayerState : MonoBehaviour
         // calc tier available
         CalcTier();
 
-        Spell1 = (ESpell)PlayerPrefs.GetInt(Spell1Key, 0);
+        Spell1 = (ESpell)PlayerPrefs.GetInt(Spell1Key, (int)ESpell.Fireball);
         Spell2 = (ESpell)PlayerPrefs.GetInt(Spell2Key, (int)ESpell.Heal);
         Spell3 = (ESpell)PlayerPrefs.GetInt(Spell3Key, (int)ESpell.Fire);
 

@@ -15,8 +15,8 @@ public class SpellCursor : MonoBehaviour
 	public SpellCooldown[] SlotCoolRefs = new SpellCooldown[SlotNum];
 	public GameObject[] SlotOutOfManaRefs = new GameObject[SlotNum];
     
-    public ESpell[] SlotESpells = new ESpell[4];
-    public float[] SlotManaCost = new float[4];
+    public ESpell[] SlotESpells = new ESpell[SlotNum];
+    public float[] SlotManaCost = new float[SlotNum];
 	
 	[HideInInspector]
     public string[] SpellUUIDs = new string[(int)ESpell.COUNT];

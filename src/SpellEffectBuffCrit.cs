@@ -20,7 +20,7 @@ class SpellEffectBuffCrit
         {
             Vector3 p = new Vector3();
             p.x = Random.Range(edgeLeft, edgeRight);
-            p.y = Random.Range(-0.5f, 0.5f);
+            p.y = Random.Range(ScreenHelper.EdgeBottom, ScreenHelper.EdgeTop);
             p.z = pos.z;
             s_particlesNum++;
 
@@ -28,7 +28,7 @@ class SpellEffectBuffCrit
             spell.StatsRef.WalkTime = si.Time;
             spell.SpriteRef.RandomizeFrame();
 
-            SpriteAnim sa = spell.SpriteRef.AnimRefs[0];
+            SpriteAnim sa = spell.SpriteRef.AnimRefs[(int)EAnim.Walk];
             if (!sa.SpellBuffHacked)
             {
                 sa.OnAnimEnded += SpellEnded;

@@ -18,12 +18,12 @@ public class SpellEffectFirewall : MonoBehaviour
             spell.transform.localScale = scale;
             spell.StatsRef.WalkTime = si.Time;
             spell.StatsRef.DamagePS = si.Dps;
-            spell.SpriteRef.AnimRefs[0].transform.rotation = quaternion;
+            spell.SpriteRef.AnimRefs[(int)EAnim.Walk].transform.rotation = quaternion;
             spell.SpriteRef.RandomizeFrame();
             SpellState hole = SpellFactory.Instance.SpawnSpell(holeId, p, p, LayersHelper.SpellEffect, DepthHelper.Hole);
             hole.transform.localScale = scale;
             hole.StatsRef.HitTime = si.Time;
-            hole.SpriteRef.AnimRefs[2].transform.rotation = quaternion;
+            hole.SpriteRef.AnimRefs[(int)EAnim.Hit].transform.rotation = quaternion;
             hole.SpriteRef.SetAnimInstant(EAnim.Hit, EPlayMode.Loop, true);
         }
         return null;

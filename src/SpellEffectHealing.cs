@@ -21,13 +21,13 @@ public class SpellEffectHealing : MonoBehaviour
         {
             Vector3 pos1 = new Vector3();
             pos1.x = UnityEngine.Random.Range(left, right);
-            pos1.y = UnityEngine.Random.Range(-0.5f, 0.5f);
+            pos1.y = UnityEngine.Random.Range(ScreenHelper.EdgeBottom, ScreenHelper.EdgeTop);
             pos1.z = pos.z;
 
             s_particlesNum++;
             SpellState sState = SpellFactory.Instance.SpawnSpell(EffectHeal, pos1, pos1, LayersHelper.ComicEffect, pos.z - 0.1f);
             sState.SpriteRef.RandomizeFrame();
-            SpriteAnim animRef = sState.SpriteRef.AnimRefs[0];
+            SpriteAnim animRef = sState.SpriteRef.AnimRefs[(int)EAnim.Walk];
             if (!animRef.SpellBuffHacked)
             {
                 animRef.OnAnimEnded += SpellEnded;

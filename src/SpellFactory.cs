@@ -75,15 +75,15 @@ public class SpellFactory : MonoBehaviour
             instance.SetActive(false);
             SpellState spellstate = instance.GetComponent<SpellState>();
             spellstate.Num = m_lastNum;
-            if (spellstate.SpriteRef.AnimRefs[2] == null)
+            if (spellstate.SpriteRef.AnimRefs[(int)EAnim.Hit] == null)
             {
                 Debug.LogError(string.Format("DEFENDER: AnimHit not set in spell: {0} ({1})", instance.name, spellId));
             }
             else
             {
-                spellstate.SpriteRef.AnimRefs[2].OnAnimEnded += spellstate.HitEnded;
+                spellstate.SpriteRef.AnimRefs[(int)EAnim.Hit].OnAnimEnded += spellstate.HitEnded;
             }
-            spellstate.SpriteRef.AnimRefs[0].OnAnimEnded += spellstate.WalkEnded;
+            spellstate.SpriteRef.AnimRefs[(int)EAnim.Walk].OnAnimEnded += spellstate.WalkEnded;
 
             SpellsPool.Add(spellstate.PoolableRef.Init(spellId, SpellsPool));
             m_lastNum++;

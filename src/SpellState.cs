@@ -53,8 +53,8 @@ public class SpellState : MonoBehaviour
         transform.localScale = Vector3.one;
         ColliderRef.enabled = true;
 
-        SpriteRef.AnimRefs[0].Fps = StatsRef.FpsWalk;
-        SpriteRef.AnimRefs[2].Fps = StatsRef.FpsHit;
+        SpriteRef.AnimRefs[(int)EAnim.Walk].Fps = StatsRef.FpsWalk;
+        SpriteRef.AnimRefs[(int)EAnim.Hit].Fps = StatsRef.FpsHit;
     }
 
     public void HitSomething()

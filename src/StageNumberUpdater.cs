@@ -20,9 +20,9 @@ public class StageNumberUpdater : MonoBehaviour
 
 	public void SetStage(int num)
 	{
-		int in_l = (int)Mathf.Repeat(num, 100) + 1;
+		int in_l = (int)Mathf.Repeat(num, PlayerState.StagesPerEndless) + 1;
 		string num_s = in_l.ToString();
-		int num_e = (num / 100) + 1;
+		int num_e = (num / PlayerState.StagesPerEndless) + 1;
 
 		float offset = 0;
 

@@ -50,7 +50,7 @@ public class TurretControllerPlayer : MonoBehaviour
                 posMouse.x < ScreenHelper.NativeEdgeLeft  ||
                 posMouse.x > ScreenHelper.CurrentEdgeRight;
 
-            bool validGrid = posMouse.y >= -0.5f && posMouse.y <= 0.5f;
+            bool validGrid = posMouse.y >= ScreenHelper.EdgeBottom && posMouse.y <= ScreenHelper.EdgeTop;
 
             if (guiTouch || !validGrid)
             {

@@ -58,7 +58,7 @@ public class TurretState : MonoBehaviour
     {
         ResetTarget();
         BuffRef.ResetState();
-        SpriteRef.AnimRefs[0].Fps = StatsRef.FpsWalk;
+        SpriteRef.AnimRefs[(int)EAnim.Walk].Fps = StatsRef.FpsWalk;
     }
 
     public void ResetTarget()

@@ -238,13 +238,13 @@ public class UnitState : MonoBehaviour
 		
 		// AnimRefs slots used here are 0 walk, 1 attack, 2 hit (may be absent) and 3 death, each
 		// set from its matching fps stat.
-		SpriteRef.AnimRefs[0].Fps = StatsRef.Current.FpsWalk;
-		if (SpriteRef.AnimRefs[2] != null)
+		SpriteRef.AnimRefs[(int)EAnim.Walk].Fps = StatsRef.Current.FpsWalk;
+		if (SpriteRef.AnimRefs[(int)EAnim.Hit] != null)
 		{
-			SpriteRef.AnimRefs[2].Fps = StatsRef.Current.FpsHit;
+			SpriteRef.AnimRefs[(int)EAnim.Hit].Fps = StatsRef.Current.FpsHit;
 		}
-		SpriteRef.AnimRefs[1].Fps = StatsRef.Current.FpsAttack;
-		SpriteRef.AnimRefs[3].Fps = StatsRef.Current.FpsDeath;
+		SpriteRef.AnimRefs[(int)EAnim.Attack].Fps = StatsRef.Current.FpsAttack;
+		SpriteRef.AnimRefs[(int)EAnim.Death].Fps = StatsRef.Current.FpsDeath;
 		
 		m_reducedTimer = 0f;
 		m_reducedTimerMax = 0f;
@@ -276,12 +276,12 @@ public class UnitState : MonoBehaviour
 		
 		MovementRef.SpeedChanged();
 		
-		SpriteRef.AnimRefs[0].Fps = (int)(StatsRef.Current.FpsWalk * multiplier);
-		if (SpriteRef.AnimRefs[2] != null)
+		SpriteRef.AnimRefs[(int)EAnim.Walk].Fps = (int)(StatsRef.Current.FpsWalk * multiplier);
+		if (SpriteRef.AnimRefs[(int)EAnim.Hit] != null)
 		{
-			SpriteRef.AnimRefs[2].Fps = (int)(StatsRef.Current.FpsHit * multiplier);
+			SpriteRef.AnimRefs[(int)EAnim.Hit].Fps = (int)(StatsRef.Current.FpsHit * multiplier);
 		}
-		SpriteRef.AnimRefs[1].Fps = (int)(StatsRef.Current.FpsAttack * multiplier);
+		SpriteRef.AnimRefs[(int)EAnim.Attack].Fps = (int)(StatsRef.Current.FpsAttack * multiplier);
 		
 		m_reduced = true;
 	}
