@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Open external service in browser
-/// Octet 1: used with button: "More Games"
+/// used with button: "More Games"
 /// </summary>
 public class OpenExternalService : MonoBehaviour
 {
